@@ -17,7 +17,7 @@ namespace QuaneLio
         //===============================================================================
 
         private Point ShowPoint;
-        public nint NoteHandle = nint.Zero;
+        public nint NoteHandle = IntPtr.Zero;
         private String Txt = "";
         private int ShowTime = 2000;
 

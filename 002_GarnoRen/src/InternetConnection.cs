@@ -16,7 +16,7 @@ namespace GarnoRen;
 /// </summary>
 public static class InternetConnection {
 
-    private static SocketsHttpHandler handler = new SocketsHttpHandler();
+    private static HttpClientHandler handler = new HttpClientHandler();
     
     /// <summary>
     /// Checks for Wifi availibility.
@@ -105,10 +105,10 @@ public static class InternetConnection {
                     result = CheckResult.OK;
                     break;
                 case HttpStatusCode.Found:
-                case HttpStatusCode.PermanentRedirect:
+                case (HttpStatusCode)308:
                     result = CheckResult.Redirected;
                     break;
-                case HttpStatusCode.TooManyRequests:
+                case (HttpStatusCode)429:
                     result = CheckResult.Url_not_accessible;
                     break;
                 case HttpStatusCode.RequestTimeout:

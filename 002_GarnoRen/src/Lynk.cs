@@ -1,8 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Windows.Forms;
-using static GarnoRen.Globals;
-using static GarnoRen.Global_Graphics_Routines;
 
 namespace GarnoRen;
 

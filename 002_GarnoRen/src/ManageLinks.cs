@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data;
 using System.Data.Common;
 using System.Data.SQLite;
@@ -22,9 +23,9 @@ public class ManageLinks
   // ===============================================================
   public static void InitFaviconServices()
   {
-    FaviconServiceClient1.BaseAddress = new Uri("https://favicon.twenty.com/");
-    FaviconServiceClient2.BaseAddress = new Uri("https://icon.horse/icon/");
-    FaviconServiceClient3.BaseAddress = new Uri("https://api.statvoo.com/favicon/?url=");
+    FaviconServiceClient1.BaseAddress = new Uri(ConfigurationManager.AppSettings["FaviconService1"] ?? "https://favicon.twenty.com/");
+    FaviconServiceClient2.BaseAddress = new Uri(ConfigurationManager.AppSettings["FaviconService2"] ?? "https://icon.horse/icon/");
+    FaviconServiceClient3.BaseAddress = new Uri(ConfigurationManager.AppSettings["FaviconService3"] ?? "https://api.statvoo.com/favicon/?url=");
     FaviconServiceClient1.Timeout = TimeSpan.FromSeconds(6);
     FaviconServiceClient2.Timeout = TimeSpan.FromSeconds(6);
     FaviconServiceClient3.Timeout = TimeSpan.FromSeconds(6);
@@ -217,6 +218,23 @@ public class ManageLinks
     {
     }    
     DbManage.CloseMainConnection(true, "mal204");
+  }
+
+  internal static void RemoveTagFromLynk(int p_lynkId, int p_tagId)
+  {
+    try
+    {
+      DbManage.OpenMainConnection("mal207");
+      SQLiteCommand cmd = new SQLiteCommand(DbManage.cnMainConnection);
+      cmd.Parameters.AddWithValue("@lynkId", p_lynkId);
+      cmd.Parameters.AddWithValue("@tagId", p_tagId);
+      cmd.CommandText = "DELETE FROM lynkzXtags WHERE lynkId = @lynkId AND tagId = @tagId;";
+      cmd.ExecuteNonQuery();
+    }
+    catch
+    {
+    }
+    DbManage.CloseMainConnection(true, "mal219");
   }
 
   // =============================================================================
@@ -493,7 +511,7 @@ public class ManageLinks
 
           if (blobPhoto != null)
           {
-            iconImage = BitmapTools.MakeBitmapFromBlob(blobPhoto);            
+            iconImage = DbManage.MakeBitmapFromBlob(blobPhoto);            
             cntOk++;
           }
           else
@@ -595,7 +613,7 @@ public class ManageLinks
 
           if (blobPhoto != null)
           {
-            iconImage = BitmapTools.MakeBitmapFromBlob(blobPhoto);            
+            iconImage = DbManage.MakeBitmapFromBlob(blobPhoto);            
             cntOk++;
           }
           else
@@ -676,7 +694,7 @@ public class ManageLinks
 
             if (blobPhoto != null)
             {
-                iconImage = BitmapTools.MakeBitmapFromBlob(blobPhoto);
+                iconImage = DbManage.MakeBitmapFromBlob(blobPhoto);
             }
           }
           catch { }
@@ -1265,6 +1283,14 @@ public class ManageLinks
 #pragma warning restore CA1416 // os compatible
 
     Lynk urlLink = MakeLynkFromUrlFile(p_urlFile);
+    return AddLynkAndReport(urlLink, p_callerForm);
+  }
+
+  // Adds one bookmark with the notes, sounds and edit dialog of its result (file and text drops)
+  internal static bool AddLynkAndReport(Lynk urlLink, Form p_callerForm)
+  {
+    bool result;
+    Font noteFont = new Font("Arial", 11, FontStyle.Bold);
     int addLynkResult = AddLynkToDb(urlLink).LynkId;
 
     switch(addLynkResult)

@@ -59,6 +59,7 @@ namespace GarnoRen {
             // an older database are also created.
             if (!File.Exists(DatabaseFile)) DbManage.CreateDatabase();
             DbManage.CreateAllTables();
+            DbManage.MakeSettingsRecordIfNotExists(0);
             UpdateDb();
 
             StartFormInstance = new BasketForm();

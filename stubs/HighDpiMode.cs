@@ -1,0 +1,15 @@
+// Stand-in for Windows' DPI awareness modes (System.Windows.Forms.HighDpiMode and
+// Application.SetHighDpiMode of newer .NET). Mono has no DPI mode, so the call changes nothing
+// and returns false.
+namespace System.Windows.Forms
+{
+    public enum HighDpiMode { DpiUnaware, SystemAware, PerMonitor, PerMonitorV2, DpiUnawareGdiScaled }
+
+    public static class ApplicationHighDpiExtensions
+    {
+        extension(Application)
+        {
+            public static bool SetHighDpiMode(HighDpiMode p_highDpiMode) => false;
+        }
+    }
+}
