@@ -575,12 +575,12 @@ namespace QuaneLio
         {
             if (AcceptButton == btn1)
             {
-                Btn1Click(null, null);
+                btn1.PerformClick();
             }
 
             if (AcceptButton == btn2)
             {
-                Btn2Click(null, null);
+                btn2.PerformClick();
             }
 
         }
