@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
+using Microsoft.VisualBasic;
+using QuaneLio;
 
 namespace GarnoRen
 {
@@ -28,8 +32,112 @@ namespace GarnoRen
             DoubleBuffered = true;
             AllowDrop = true;
             BasketMenu = new ContextMenuStrip();
+            BasketMenu.Items.Add("Bookmarks...", null, (s, e) => ShowSearchForm());
+            BasketMenu.Items.Add("Search the web", null, (s, e) => ManageLinks.OpenSearchLynk());
+            ToolStripMenuItem browsers = new ToolStripMenuItem("Web browsers");
+            browsers.DropDownItems.Add("-");
+            browsers.DropDownOpening += (s, e) => FillBrowsersMenu(browsers);
+            BasketMenu.Items.Add(browsers);
+            BasketMenu.Items.Add("Export bookmarks...", null, (s, e) => Export(false));
+            BasketMenu.Items.Add("Export bookmarks in tag folders...", null, (s, e) => Export(true));
+            ToolStripMenuItem settings = new ToolStripMenuItem("Settings");
+            AddSetting(settings, "Always on top", () => Settings.BasketTopmost, v => { Settings.BasketTopmost = v; TopMost = v; });
+            AddSetting(settings, "Sounds", () => Settings.SoundEffects, v => Settings.SoundEffects = v);
+            AddSetting(settings, "Edit new bookmarks", () => Settings.EditAddedLink, v => Settings.EditAddedLink = v);
+            AddSetting(settings, "Check Internet connection", () => Settings.CheckInternetState, v => Settings.CheckInternetState = v);
+            AddSetting(settings, "Favourites first", () => Settings.FavouritesFirst, v => Settings.FavouritesFirst = v);
+            AddSetting(settings, "Tag required", () => Settings.TagRequired, v => Settings.TagRequired = v);
+            AddSetting(settings, "Keep bookmarks list open", () => Settings.KeepSearchOpen, v => Settings.KeepSearchOpen = v);
+            AddSetting(settings, "Start at login", () => Settings.StartAtLogin,
+                v => { if (Settings.SetAutoStartForUser(Program.ProductName, "", v)) Settings.StartAtLogin = v; });
+            BasketMenu.Items.Add(settings);
+            BasketMenu.Items.Add("Check database", null, (s, e) => DbManage.VacuumDb(true));
+            BasketMenu.Items.Add("Open data folder", null, (s, e) => ManageLinks.OpenWithDefaultProgram(Program.DataFolder));
+            BasketMenu.Items.Add(new ToolStripSeparator());
             BasketMenu.Items.Add("Exit", null, (s, e) => Close());
             ContextMenuStrip = BasketMenu;
+        }
+
+        /// <summary>
+        /// A check item that shows a setting and stores it at once when clicked.
+        /// </summary>
+        private static void AddSetting(ToolStripMenuItem p_menu, string p_text, Func<bool> p_get, Action<bool> p_set)
+        {
+            ToolStripMenuItem item = new ToolStripMenuItem(p_text);
+            item.Click += (s, e) => { p_set(!p_get()); Settings.UpdateSettings(); };
+            p_menu.DropDownOpening += (s, e) => item.Checked = p_get();
+            p_menu.DropDownItems.Add(item);
+        }
+
+        /// <summary>
+        /// Brings the open bookmarks list to the front, or opens it.
+        /// </summary>
+        internal void ShowSearchForm()
+        {
+            if (Program.SearchFormPtr != null && Control.FromHandle((IntPtr)Program.SearchFormPtr) is Form open)
+            {
+                open.Activate();
+                open.BringToFront();
+                return;
+            }
+            new SearchForm().Show();
+        }
+
+        protected override void OnMouseDoubleClick(MouseEventArgs e)
+        {
+            base.OnMouseDoubleClick(e);
+            ShowSearchForm();
+        }
+
+        private void FillBrowsersMenu(ToolStripMenuItem p_menu)
+        {
+            p_menu.DropDownItems.Clear();
+            foreach (WebBrowser browser in ManageWebBrowsers.WebBrowserList)
+            {
+                ToolStripMenuItem item = new ToolStripMenuItem(browser.BrowserName);
+                item.DropDownItems.Add("Rename...", null, (s, e) => BrowsersChanged(ManageWebBrowsers.EditWebBrowserName(browser.BrowserId, Interaction.InputBox("New name of the browser", "Rename browser", browser.BrowserName))));
+                item.DropDownItems.Add("Remove", null, (s, e) => BrowsersChanged(ManageWebBrowsers.RemoveWebBrowser(browser.BrowserId)));
+                p_menu.DropDownItems.Add(item);
+            }
+            p_menu.DropDownItems.Add(new ToolStripSeparator());
+            p_menu.DropDownItems.Add("Add running browsers", null, (s, e) => AddRunningBrowsers());
+            p_menu.DropDownItems.Add("Add browser...", null, (s, e) =>
+            {
+                using (OpenFileDialog dialog = new OpenFileDialog { Title = "Web browser program" })
+                {
+                    if (dialog.ShowDialog(this) == DialogResult.OK)
+                    {
+                        BrowsersChanged(ManageWebBrowsers.AddWebBrowser(new WebBrowser(0, Path.GetFileNameWithoutExtension(dialog.FileName), dialog.FileName)));
+                    }
+                }
+            });
+        }
+
+        private static bool BrowsersChanged(bool p_changed)
+        {
+            ManageWebBrowsers.WebBrowserList = ManageWebBrowsers.ReadWebBrowsersListFromDb();
+            return p_changed;
+        }
+
+        internal int AddRunningBrowsers()
+        {
+            int added = ManageWebBrowsers.GetRunningBrowsers().Count(ManageWebBrowsers.AddWebBrowser);
+            BrowsersChanged(added > 0);
+            Note.Display(added + " web browser(s) added", 3000);
+            return added;
+        }
+
+        private void Export(bool p_inTagFolders)
+        {
+            using (SaveFileDialog dialog = new SaveFileDialog { Filter = "HTML files (*.html)|*.html", DefaultExt = "html", FileName = "bookmarks.html", OverwritePrompt = false })
+            {
+                if (dialog.ShowDialog(this) != DialogResult.OK) return;
+                List<Lynk> all = ManageLinks.ReadLynkzFromDatabaseToList("", "", "");
+                bool done = p_inTagFolders
+                    ? ManageLinks.GenerateHtmlBookmarksFileWithFolders(ManageTags.ReadTagsFromDatabaseToList(), all, dialog.FileName)
+                    : ManageLinks.GenerateHtmlBookmarksFile(all, dialog.FileName);
+                if (done) Note.Display("Bookmarks exported to " + dialog.FileName, 3000);
+            }
         }
 
         protected override void OnLoad(EventArgs e)

@@ -120,6 +120,36 @@ namespace GarnoRen.Tests
             Assert.Empty(UnansweredDialogs);
         }
 
+        /// <summary>
+        /// Clicks a button of the next MessageForm that is shown.
+        /// </summary>
+        internal static void AnswerNextDialog(string p_button)
+        {
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                MessageForm form = Application.OpenForms.OfType<MessageForm>().FirstOrDefault(f => f.Visible);
+                if (form == null) return;
+                timer.Dispose();
+                ((Button)form.Controls[p_button]).PerformClick();
+            };
+            timer.Start();
+        }
+
+        /// <summary>
+        /// The menu item with this text, at any depth.
+        /// </summary>
+        internal static ToolStripMenuItem Item(ToolStripItemCollection p_items, string p_text)
+        {
+            foreach (ToolStripMenuItem item in p_items.OfType<ToolStripMenuItem>())
+            {
+                if (item.Text == p_text) return item;
+                ToolStripMenuItem found = Item(item.DropDownItems, p_text);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
         internal static object Scalar(string p_sql)
         {
             using (var connection = new System.Data.SQLite.SQLiteConnection(DbManage.dbConnString))
