@@ -52,7 +52,9 @@ namespace GarnoRen
                 v => { if (Settings.SetAutoStartForUser(Program.ProductName, "", v)) Settings.StartAtLogin = v; });
             BasketMenu.Items.Add(settings);
             BasketMenu.Items.Add("Check database", null, (s, e) => DbManage.VacuumDb(true));
-            BasketMenu.Items.Add("Open data folder", null, (s, e) => ManageLinks.OpenWithDefaultProgram(Program.DataFolder));
+            // The shell of Mono reads a backslash in an argument as an escape, so the folder is handed on
+            // with this system's separator.
+            BasketMenu.Items.Add("Open data folder", null, (s, e) => ManageLinks.OpenWithDefaultProgram(Program.DataFolder.Replace('\\', Path.DirectorySeparatorChar)));
             BasketMenu.Items.Add(new ToolStripSeparator());
             BasketMenu.Items.Add("Exit", null, (s, e) => Close());
             ContextMenuStrip = BasketMenu;
