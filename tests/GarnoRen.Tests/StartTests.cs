@@ -21,6 +21,18 @@ namespace GarnoRen.Tests
         }
 
         [Fact]
+        public void A_new_build_adds_missing_columns_and_is_recorded()
+        {
+            Scalar("ALTER TABLE lynkz DROP COLUMN favourite;");
+            Scalar("UPDATE settings SET currentBuild = '2001-01-01 00:00:00';");
+            Program.UpdateDb();
+            Assert.True(DbManage.OpenMainConnection("test"));
+            Assert.True(DbManage.ColumnExists("lynkz", "favourite", false));
+            DbManage.CloseMainConnection(false, "test");
+            Assert.Equal(Program.ProductBuild, DbStructure.GetOldAppBuild());
+        }
+
+        [Fact]
         public void The_basket_opens_where_it_was_left()
         {
             using (BasketForm basket = new BasketForm())
