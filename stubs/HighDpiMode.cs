@@ -3,7 +3,7 @@
 // and returns false.
 namespace System.Windows.Forms
 {
-    public enum HighDpiMode { DpiUnaware, SystemAware, PerMonitor, PerMonitorV2, DpiUnawareGdiScaled }
+    public enum HighDpiMode { SystemAware, PerMonitorV2 }
 
     public static class ApplicationHighDpiExtensions
     {
