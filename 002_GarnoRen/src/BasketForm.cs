@@ -12,22 +12,18 @@ namespace GarnoRen
 {
     /// <summary>
     /// The small round basket on the desktop: links and .url files dropped on it become bookmarks.
-    /// It is moved by dragging it and placed where it was left; its context menu holds the
-    /// program's commands.
+    /// It is moved by dragging it, as a RoForm whose title bar is the whole basket, and placed where
+    /// it was left; its context menu holds the program's commands.
     /// </summary>
-    public class BasketForm : Form
+    public class BasketForm : RoForm
     {
         private bool mouseOver;
-        private bool dragging;
-        private Point lastMouseScreenLocation;
         internal ContextMenuStrip BasketMenu;
 
         public BasketForm()
         {
             Name = "BasketForm";
             Text = Program.ProductName;
-            FormBorderStyle = FormBorderStyle.None;
-            StartPosition = FormStartPosition.Manual;
             ShowInTaskbar = false;
             DoubleBuffered = true;
             AllowDrop = true;
@@ -85,9 +81,11 @@ namespace GarnoRen
             new SearchForm().Show();
         }
 
+        /// <summary>
+        /// Opens the bookmarks list instead of RoForm's collapse.
+        /// </summary>
         protected override void OnMouseDoubleClick(MouseEventArgs e)
         {
-            base.OnMouseDoubleClick(e);
             ShowSearchForm();
         }
 
@@ -151,6 +149,7 @@ namespace GarnoRen
             ManageLinks.LynkList = ManageLinks.ReadLynkzFromDatabaseToList("", "", "");
 
             ClientSize = new Size(Settings.BasketSize, Settings.BasketSize);
+            TitlebarHeight = Settings.BasketSize;
             GraphicsPath outline = new GraphicsPath();
             outline.AddEllipse(0, 0, Settings.BasketSize, Settings.BasketSize);
             Region = new Region(outline);
@@ -242,33 +241,6 @@ namespace GarnoRen
                 }
             }
             ManageLinks.LynkList = ManageLinks.ReadLynkzFromDatabaseToList("", "", "");
-        }
-
-        protected override void OnMouseDown(MouseEventArgs e)
-        {
-            base.OnMouseDown(e);
-            if (e.Button == MouseButtons.Left)
-            {
-                dragging = true;
-                lastMouseScreenLocation = PointToScreen(e.Location);
-            }
-        }
-
-        protected override void OnMouseMove(MouseEventArgs e)
-        {
-            base.OnMouseMove(e);
-            if (dragging)
-            {
-                Point screenLocation = PointToScreen(e.Location);
-                Location = new Point(Left + screenLocation.X - lastMouseScreenLocation.X, Top + screenLocation.Y - lastMouseScreenLocation.Y);
-                lastMouseScreenLocation = screenLocation;
-            }
-        }
-
-        protected override void OnMouseUp(MouseEventArgs e)
-        {
-            base.OnMouseUp(e);
-            dragging = false;
         }
     }
 }
