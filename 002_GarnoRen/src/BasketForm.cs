@@ -95,7 +95,7 @@ namespace GarnoRen
             foreach (WebBrowser browser in ManageWebBrowsers.WebBrowserList)
             {
                 ToolStripMenuItem item = new ToolStripMenuItem(browser.BrowserName);
-                item.DropDownItems.Add("Rename...", null, (s, e) => BrowsersChanged(ManageWebBrowsers.EditWebBrowserName(browser.BrowserId, Interaction.InputBox("New name of the browser", "Rename browser", browser.BrowserName))));
+                item.DropDownItems.Add("Rename...", null, (s, e) => RenameBrowser(browser, Interaction.InputBox("New name of the browser", "Rename browser", browser.BrowserName)));
                 item.DropDownItems.Add("Remove", null, (s, e) => BrowsersChanged(ManageWebBrowsers.RemoveWebBrowser(browser.BrowserId)));
                 p_menu.DropDownItems.Add(item);
             }
@@ -117,6 +117,11 @@ namespace GarnoRen
         {
             ManageWebBrowsers.WebBrowserList = ManageWebBrowsers.ReadWebBrowsersListFromDb();
             return p_changed;
+        }
+
+        internal bool RenameBrowser(WebBrowser p_browser, string p_name)
+        {
+            return p_name.Trim() != "" && BrowsersChanged(ManageWebBrowsers.EditWebBrowserName(p_browser.BrowserId, p_name));
         }
 
         internal int AddRunningBrowsers()

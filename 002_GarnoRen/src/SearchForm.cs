@@ -75,6 +75,7 @@ namespace GarnoRen
 
             txbFilter.TextChanged += (s, e) => FillList();
             clbTags.ItemCheck += clbTags_ItemCheck;
+            clbTags.MouseDown += (s, e) => { if (e.Button == MouseButtons.Right) clbTags.SelectedIndex = clbTags.IndexFromPoint(e.Location); };
             chkAnyTag.CheckedChanged += (s, e) => { Settings.SearchTagsAny = chkAnyTag.Checked; FillList(); };
             chkUntagged.CheckedChanged += (s, e) => FillList();
             dgvBookmarks.CellDoubleClick += (s, e) => { if (e.RowIndex >= 0) OpenSelected(); };
@@ -117,7 +118,8 @@ namespace GarnoRen
             clbTags.Items.Clear();
             foreach (Tag tag in ManageTags.TagsList)
             {
-                clbTags.Items.Add(tag.TagName, tag.Selected);
+                // Ticked by SetItemChecked: under Mono an item added as checked after Clear is drawn unticked.
+                clbTags.SetItemChecked(clbTags.Items.Add(tag.TagName), tag.Selected);
             }
             filling = false;
             FillList();

@@ -35,14 +35,20 @@ namespace GarnoRen.Tests
         }
 
         [Fact]
-        public void A_browser_is_added_once_renamed_and_removed_and_its_bookmarks_fall_back_to_the_default()
+        public void A_browser_is_added_once_renamed_unless_the_name_is_empty_and_removed_and_its_bookmarks_fall_back_to_the_default()
         {
             Assert.True(ManageWebBrowsers.AddWebBrowser(new WebBrowser(0, "browser" + token, "/bin/true")));
             Assert.False(ManageWebBrowsers.AddWebBrowser(new WebBrowser(0, "BROWSER" + token, "/bin/false")));
-            int id = ManageWebBrowsers.WebBrowserList.Single(w => w.FilePath == "/bin/true" && w.BrowserName == "Browser" + token).BrowserId;
+            WebBrowser browser = ManageWebBrowsers.WebBrowserList.Single(w => w.FilePath == "/bin/true" && w.BrowserName == "Browser" + token);
+            int id = browser.BrowserId;
 
-            Assert.True(ManageWebBrowsers.EditWebBrowserName(id, " Renamed" + token + " "));
+            using (BasketForm basket = new BasketForm())
+            {
+                Assert.True(basket.RenameBrowser(browser, " Renamed" + token + " "));
+                Assert.False(basket.RenameBrowser(browser, ""));
+            }
             Assert.Equal("Renamed" + token, ManageWebBrowsers.ReadWebBrowsersListFromDb().Single(w => w.BrowserId == id).BrowserName);
+            Assert.Contains(ManageWebBrowsers.WebBrowserList, w => w.BrowserId == id && w.BrowserName == "Renamed" + token);
 
             Lynk lynk = NewLynk("browser");
             lynk.BrowserId = id;

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using GarnoRen;
 using Xunit;
@@ -164,6 +166,41 @@ namespace GarnoRen.Tests
                 Assert.DoesNotContain(ManageTags.TagsList, t => t.TagId == tag.TagId);
                 Assert.Equal(form.clbTags.Items.Count, ManageTags.TagsList.Count);
             }
+        }
+
+        [Fact]
+        public void The_tag_menu_acts_on_the_right_clicked_tag_and_on_none_below_the_list()
+        {
+            int ticked = ManageLinks.AddTagToDb("ticked" + token), clicked = ManageLinks.AddTagToDb("clicked" + token);
+            using (SearchForm form = OpenList())
+            {
+                int index = ManageTags.TagsList.FindIndex(t => t.TagId == ticked);
+                form.clbTags.SelectedIndex = index;
+                form.clbTags.SetItemChecked(index, true);
+                RightClick(form.clbTags, ManageTags.TagsList.FindIndex(t => t.TagId == clicked));
+                Item(form.clbTags.ContextMenuStrip.Items, "Delete").PerformClick();
+                Assert.DoesNotContain(ManageTags.TagsList, t => t.TagId == clicked);
+                Assert.True(ManageTags.TagsList.Single(t => t.TagId == ticked).Selected);
+
+                int count = ManageTags.TagsList.Count;
+                RightClick(form.clbTags, -1);
+                Assert.Equal(-1, form.clbTags.SelectedIndex);
+                Item(form.clbTags.ContextMenuStrip.Items, "Delete").PerformClick();
+                Assert.Equal(count, ManageTags.TagsList.Count);
+            }
+            ManageTags.ClearSelectedStateInDb();
+        }
+
+        /// <summary>
+        /// Raises a right mouse button press on a tag, or below the last tag when p_index is -1.
+        /// </summary>
+        private static void RightClick(CheckedListBox p_list, int p_index)
+        {
+            p_list.TopIndex = p_index >= 0 ? p_index : p_list.Items.Count - 1;
+            Rectangle item = p_list.GetItemRectangle(p_index >= 0 ? p_index : p_list.Items.Count - 1);
+            Point point = p_index >= 0 ? new Point(item.X + 30, item.Y + item.Height / 2) : new Point(item.X + 30, item.Bottom + 5);
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(p_list, new object[] { new MouseEventArgs(MouseButtons.Right, 1, point.X, point.Y, 0) });
         }
 
         [Fact]
