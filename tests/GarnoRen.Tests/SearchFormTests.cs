@@ -196,11 +196,12 @@ namespace GarnoRen.Tests
         /// </summary>
         private static void RightClick(CheckedListBox p_list, int p_index)
         {
-            p_list.TopIndex = p_index >= 0 ? p_index : p_list.Items.Count - 1;
-            Rectangle item = p_list.GetItemRectangle(p_index >= 0 ? p_index : p_list.Items.Count - 1);
-            Point point = p_index >= 0 ? new Point(item.X + 30, item.Y + item.Height / 2) : new Point(item.X + 30, item.Bottom + 5);
+            int shown = p_index >= 0 ? p_index : p_list.Items.Count - 1;
+            p_list.TopIndex = shown;
+            Rectangle item = p_list.GetItemRectangle(shown);
+            int y = p_index >= 0 ? item.Y + item.Height / 2 : item.Bottom + 5;
             typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(p_list, new object[] { new MouseEventArgs(MouseButtons.Right, 1, point.X, point.Y, 0) });
+                .Invoke(p_list, new object[] { new MouseEventArgs(MouseButtons.Right, 1, item.X + 30, y, 0) });
         }
 
         [Fact]
