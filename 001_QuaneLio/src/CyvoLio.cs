@@ -391,6 +391,16 @@ namespace QuaneLio
                 e.Graphics.SmoothingMode = SmoothingMode.None;
             }
 
+            // The brushes, pens and string format of the last paint are released before new ones
+            // are made.
+            foreach (IDisposable old in new IDisposable[] { BackColorBrush, CheckedBackColorBrush, BoxBackColorBrush, LampColorBrush,
+                BoxBackColorBrushIndeterminate, TextBrush, TextBrushDisabled, TextStringFormat, TextBrushMouseOver, BorderPen,
+                BorderPenChecked, BoxBorderPen, BoxBorderPenDisabled, CheckMarkPen, CheckMarkPenDisabled, CrossMarkPen,
+                BorderPenMouseOver, BoxBorderPenMouseOver, CurrentBorderPen, CurrentBoxBorderPen, CurrentCheckMarkPen,
+                CurrentCrossMarkPen, CurrentTextBrush })
+            {
+                old?.Dispose();
+            }
             BackColorBrush = new SolidBrush(BackColor);
             CheckedBackColorBrush = new SolidBrush(BackColorChecked);
             controlPath = GetControlPath();
@@ -482,9 +492,7 @@ namespace QuaneLio
                 {
 
                     case TextImageRelation.Overlay:
-                        // This case adds TextOffset.Y to the horizontal position, not to the
-                        // vertical one, so both offsets shift the text sideways.
-                        TextRectangle = new Rectangle(TextOffset.X + TextOffset.Y + pad, pad, Width - 2 * pad, Height - 2 * pad);
+                        TextRectangle = new Rectangle(TextOffset.X + pad, TextOffset.Y + pad, Width - 2 * pad, Height - 2 * pad);
                         ImageRectangle = new Rectangle(ImageOffset.X, ImageOffset.Y, Width, Height);
                         break;
                     case TextImageRelation.ImageAboveText:
@@ -498,7 +506,7 @@ namespace QuaneLio
                         break;
                     case TextImageRelation.ImageBeforeText:
                         TextRectangle = new Rectangle(TextOffset.X + Width - TextSize.Width - pad, TextOffset.Y + pad, TextSize.Width, Height - 2 * pad);
-                        ImageRectangle = new Rectangle(pad + ImageOffset.X, ImageOffset.Y + TextOffset.Y + pad, Width - TextRectangle.Width - 2 * pad, Height - 2 * pad);
+                        ImageRectangle = new Rectangle(pad + ImageOffset.X, ImageOffset.Y + pad, Width - TextRectangle.Width - 2 * pad, Height - 2 * pad);
                         break;
                     case TextImageRelation.TextBeforeImage:
                         TextRectangle = new Rectangle(TextOffset.X + pad, TextOffset.Y + pad, TextSize.Width, Height - 2 * pad);
@@ -538,7 +546,7 @@ namespace QuaneLio
             if (this.BackgroundImage != null)
             {
                 //resizing bitmap according to image size
-                float ratio = Math.Min(ImageRectangle.Width / BackgroundImage.Width, ImageRectangle.Height / BackgroundImage.Height);
+                float ratio = Math.Min((float)ImageRectangle.Width / BackgroundImage.Width, (float)ImageRectangle.Height / BackgroundImage.Height);
                 // The scaled ratio is floored at 0.2, so even a BackImageScale of 0 or a negative
                 // value still draws the image at one fifth of its fitted size. Example: a 200x100
                 // image in a 100x100 ImageRectangle gives a fitted ratio of min(0.5, 1.0) = 0.5,
@@ -546,7 +554,7 @@ namespace QuaneLio
                 ratio = Math.Max(ratio * (BackImageScale / 100), 0.2f);
 
                 // A new Bitmap is built on every paint from the scaled size, and (int) truncates
-                // that size toward zero.
+                // that size toward zero. It is disposed once drawn.
                 Bitmap bitmap = new Bitmap(this.BackgroundImage, new Size((int)(BackgroundImage.Width * ratio), (int)(BackgroundImage.Height * ratio)));
 
                 //draw coordinate set on center
@@ -557,6 +565,7 @@ namespace QuaneLio
                 Point pt = new Point(x, y);
 
                 e.Graphics.DrawImage(bitmap, pt);
+                bitmap.Dispose();
             }
 
             // paint the text content
@@ -802,14 +811,15 @@ namespace QuaneLio
                 {
                     if (BorderWidthChecked > 0)
                     {
-                        e.Graphics.DrawPath(BorderPenChecked, Border);
+                        // A disabled control's border is gray, as CurrentBorderPen is then.
+                        e.Graphics.DrawPath(Enabled ? BorderPenChecked : CurrentBorderPen, Border);
                     }
                 }
                 else
                 {
                     if (BorderWidth > 0)
                     {
-                        e.Graphics.DrawPath(BorderPen, Border);
+                        e.Graphics.DrawPath(CurrentBorderPen, Border);
                     }
                 }
             }

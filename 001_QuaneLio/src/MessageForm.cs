@@ -599,7 +599,7 @@ namespace QuaneLio
 
         private void MessageForm_MouseLeave(object sender, EventArgs e)
         {
-            Cursor = Cursors.Hand;
+            Cursor = Cursors.Default;
         }
         #endregion events
     }

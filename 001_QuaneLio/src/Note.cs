@@ -94,6 +94,8 @@ namespace QuaneLio
         {
             InitializeComponent();
 
+            NoteHandle = this.Handle;
+
             Txt = p_text.Replace("\n", System.Environment.NewLine);
             TextFont = p_font;
             TxtSize = TextRenderer.MeasureText(Txt, TextFont);
@@ -111,6 +113,8 @@ namespace QuaneLio
         public Note(String p_text, int p_timeout, Font p_font, Color p_fillColor)
         {
             InitializeComponent();
+
+            NoteHandle = this.Handle;
 
             Txt = p_text.Replace("\n", System.Environment.NewLine);
             TextFont = p_font;
@@ -131,6 +135,8 @@ namespace QuaneLio
         {
             InitializeComponent();
 
+            NoteHandle = this.Handle;
+
             Txt = p_text.Replace("\n", System.Environment.NewLine);
             TxtSize = TextRenderer.MeasureText(Txt, TextFont);
 
@@ -150,6 +156,8 @@ namespace QuaneLio
         {
             InitializeComponent();
 
+            NoteHandle = this.Handle;
+
             Txt = p_text.Replace("\n", System.Environment.NewLine);
             TxtSize = TextRenderer.MeasureText(Txt, TextFont);
             ShowTime = p_timeout;
@@ -163,6 +171,8 @@ namespace QuaneLio
         public Note(String p_text, int p_timeout, Point p_location, Color p_fillColor)
         {
             InitializeComponent();
+
+            NoteHandle = this.Handle;
 
             Txt = p_text.Replace("\n", System.Environment.NewLine);
             TxtSize = TextRenderer.MeasureText(Txt, TextFont);
@@ -180,6 +190,8 @@ namespace QuaneLio
         {
             InitializeComponent();
 
+            NoteHandle = this.Handle;
+
             Txt = p_text.Replace("\n", System.Environment.NewLine);
             TextFont = p_font;
             TxtSize = TextRenderer.MeasureText(Txt, TextFont);
@@ -194,6 +206,8 @@ namespace QuaneLio
         public Note(String p_text, int p_timeout, Point p_location, Font p_font, Color p_fillColor)
         {
             InitializeComponent();
+
+            NoteHandle = this.Handle;
 
             Txt = p_text.Replace("\n", System.Environment.NewLine);
             TextFont = p_font;
@@ -231,6 +245,10 @@ namespace QuaneLio
 
             // A radius of 7 means 14 px corner arcs, so both sides of the form must be at least 14
             // px.
+            // The paths and Region of the last paint are released before new ones are made.
+            controlPath.Dispose();
+            borderhPath.Dispose();
+            Region?.Dispose();
             controlPath = GetRoundedCornersPath(new Rectangle(0, 0, Size.Width, Size.Height), 7);
             Region = new Region(controlPath);
             // The border is inset 1 px on each side so the pen is not cut off by the Region.
@@ -247,11 +265,11 @@ namespace QuaneLio
                 e.Graphics.SmoothingMode = SmoothingMode.HighSpeed;
             }
 
-            e.Graphics.FillPath(new SolidBrush(FillColor), controlPath);
-            e.Graphics.DrawPath(new Pen(BorderColor, BorderWidth), borderhPath);
+            using (Brush fillBrush = new SolidBrush(FillColor)) e.Graphics.FillPath(fillBrush, controlPath);
+            using (Pen borderPen = new Pen(BorderColor, BorderWidth)) e.Graphics.DrawPath(borderPen, borderhPath);
             // Integer division centres the text vertically. With a height of 27 and text 17 high,
-            // it starts at y = 5.
-            e.Graphics.DrawString(Txt, TextFont, new SolidBrush(Color.Black), 5f, (Height - TxtSize.Height) / 2);
+            // it starts at y = 5. TextRenderer draws as it measured TxtSize, so no text is cut off.
+            TextRenderer.DrawText(e.Graphics, Txt, TextFont, new Point(5, (Height - TxtSize.Height) / 2), Color.Black);
         }
 
         //================================================================================

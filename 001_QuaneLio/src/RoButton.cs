@@ -232,7 +232,7 @@ namespace QuaneLio
             paintMode = "normal";
             // configure pen alignment
             this.borderPen.Alignment = System.Drawing.Drawing2D.PenAlignment.Center;
-            this.drawFont = Font;
+            this.drawFont = (Font)Font.Clone();
             TextSize = TextRenderer.MeasureText(Text, drawFont);
         }
 
@@ -276,6 +276,7 @@ namespace QuaneLio
                 // take effect without a separate notification.
                 this.borderPath = GetGraphPath(1, 1, 1, 1);
                 this.Region = new Region(controlPath);
+                this.TextStringFormat?.Dispose();
                 this.TextStringFormat = this.GetStringFormat(this.TextAlign);
 
                 if (this.Text != string.Empty)
@@ -336,17 +337,19 @@ namespace QuaneLio
                 else
                 {
                     // defining the rectangle that surounds the text
-                    TextRectangle = new Rectangle(TextOffset.X + TextOffset.Y + BorderWidth, BorderWidth, Width - 2 * BorderWidth, Height - 2 * BorderWidth);
+                    TextRectangle = new Rectangle(TextOffset.X + BorderWidth, TextOffset.Y + BorderWidth, Width - 2 * BorderWidth, Height - 2 * BorderWidth);
                     ImageRectangle = new Rectangle(0, 0, 2, 2);
                 }
                 #endregion
                 #region "Adjust FontSize"
-                // if no BackgroundImage is set control can not calculate ImageRectangle, it will be {0,0,2,2} see above
+                // if no BackgroundImage is set control can not calculate ImageRectangle, it will be {0,0,2,2} see above,
+                // so the text is fitted to TextRectangle then. The font of the last paint is released first.
+                this.drawFont.Dispose();
                 if (AutoSizeFont == true)
                 {
-                    Size ImgRectSize = new Size(ImageRectangle.Width, ImageRectangle.Height);
+                    Size ImgRectSize = this.BackgroundImage != null && this.BackgroundImage.Width > 4 ? ImageRectangle.Size : TextRectangle.Size;
                     this.TextSize = TextRenderer.MeasureText(Text, Font, ImgRectSize);
-                    if (TextSize.Width > ImageRectangle.Width && Text.Length > 4)
+                    if (TextSize.Width > ImgRectSize.Width && Text.Length > 4)
                     {
                         // Scales the font by the ratio of available width to measured width.
                         // Example: a 12pt font whose text measures 200px in a 100px rectangle
@@ -366,13 +369,13 @@ namespace QuaneLio
                 #endregion
                 this.ResumeLayout(true);
                 // determine paint for diffenet modes
-                if (this.paintMode == "mouseOver")
+                if (this.paintMode == "mouseOver" && this.Enabled)
                 {
                     // This branch returns before the final ResumeLayout, so it relies on the
                     // ResumeLayout(true) call just above to balance the SuspendLayout at the start
-                    // of OnPaint.
+                    // of OnPaint. The mode stays until the pointer leaves; a disabled
+                    // button shows its disabled face.
                     this.paintMouseOver(controlPath, this.textStringFormat, e);
-                    this.paintMode = "normal";
                     return;
                 }
                 else
@@ -405,6 +408,7 @@ namespace QuaneLio
         /// </summary>
         private void paintNormal(GraphicsPath p_path, StringFormat p_strFormat, PaintEventArgs ne)
         {
+            this.backColorBrush.Dispose();
             this.backColorBrush = new SolidBrush(Color.FromArgb(this.Transparency, this.BackColor));
             // Clearing with BackColor first means areas the Transparency alpha lets through show
             // the opaque BackColor, not the parent.
@@ -417,6 +421,7 @@ namespace QuaneLio
             }
             if (this.BorderWidth > 0)
             {
+                this.borderPen.Dispose();
                 this.borderPen = new Pen(this.BorderColor, this.BorderWidth);
                 // Inset keeps a wide border inside the path, so it is not cut off by the Region.
                 this.borderPen.Alignment = System.Drawing.Drawing2D.PenAlignment.Inset;
@@ -430,7 +435,7 @@ namespace QuaneLio
                 }
                 ne.Graphics.DrawPath(this.borderPen, borderPath);
             }
-            ne.Graphics.DrawString(Text, this.drawFont, new SolidBrush(this.ForeColor), TextRectangle, this.TextStringFormat);
+            using (Brush textBrush = new SolidBrush(this.ForeColor)) ne.Graphics.DrawString(Text, this.drawFont, textBrush, TextRectangle, this.TextStringFormat);
             this.ResumeLayout(true);
         }
 
@@ -442,6 +447,7 @@ namespace QuaneLio
         /// </summary>
         private void paintMouseOver(GraphicsPath p_path, StringFormat p_strFormat, PaintEventArgs ne)
         {
+            this.backColorBrush.Dispose();
             this.backColorBrush = new SolidBrush(Color.FromArgb(255, this.MouseOverBackColor));
             ne.Graphics.FillPath(backColorBrush, controlPath);
             // paint button background image
@@ -451,6 +457,7 @@ namespace QuaneLio
             }
             if (this.MouseOverBorderWidth > 0)
             {
+                this.borderPen.Dispose();
                 this.borderPen = new Pen(this.MouseOverBorderColor, this.MouseOverBorderWidth);
                 // Center alignment lets half of a wide mouse-over border fall outside the path,
                 // where the Region clips it.
@@ -466,7 +473,7 @@ namespace QuaneLio
                 }
                 ne.Graphics.DrawPath(this.borderPen, borderPath);
             }
-            ne.Graphics.DrawString(this.Text, this.drawFont, new SolidBrush(this.MouseOverForeColor), this.TextRectangle, this.TextStringFormat);
+            using (Brush textBrush = new SolidBrush(this.MouseOverForeColor)) ne.Graphics.DrawString(this.Text, this.drawFont, textBrush, this.TextRectangle, this.TextStringFormat);
         }
 
         /// <summary>
@@ -477,7 +484,7 @@ namespace QuaneLio
         /// </summary>
         private void paintFocussed(GraphicsPath p_path, StringFormat p_strFormat, PaintEventArgs fe)
         {
-            Brush bgBrush = new SolidBrush(FocussedBackColor);
+            using Brush bgBrush = new SolidBrush(FocussedBackColor);
             fe.Graphics.FillPath(bgBrush, controlPath);
             // paint button background image
             if (this.BackgroundImage != null && this.BackgroundImage.Width > 4)
@@ -488,6 +495,7 @@ namespace QuaneLio
             {
                 // The focus border is drawn at half opacity (alpha 128) over the focused
                 // background.
+                this.borderPen.Dispose();
                 this.borderPen = new System.Drawing.Pen(Color.FromArgb(128, this.FocussedBorderColor), FocussedBorderWidth);
                 this.borderPen.Alignment = System.Drawing.Drawing2D.PenAlignment.Inset;
                 // The smoothing choice follows BorderWidth, not FocussedBorderWidth.
@@ -502,7 +510,7 @@ namespace QuaneLio
 
                 fe.Graphics.DrawPath(this.borderPen, borderPath);
             }
-            fe.Graphics.DrawString(Text, this.drawFont, new SolidBrush(ForeColor), this.TextRectangle, this.TextStringFormat);
+            using (Brush textBrush = new SolidBrush(ForeColor)) fe.Graphics.DrawString(Text, this.drawFont, textBrush, this.TextRectangle, this.TextStringFormat);
         }
 
         /// <summary>
@@ -516,6 +524,7 @@ namespace QuaneLio
             // The disabled look ignores all colour properties and always uses Silver with Gray
             // text and no border.
             ne.Graphics.Clear(Color.Silver);
+            this.backColorBrush.Dispose();
             this.backColorBrush = new SolidBrush(Color.Silver);
             ne.Graphics.FillPath(this.backColorBrush, controlPath);
             // paint button background image
@@ -523,7 +532,7 @@ namespace QuaneLio
             {
                 this.paintBackGroundImage(ne);
             }
-            ne.Graphics.DrawString(Text, this.drawFont, new SolidBrush(Color.Gray), this.TextRectangle, this.TextStringFormat);
+            using (Brush textBrush = new SolidBrush(Color.Gray)) ne.Graphics.DrawString(Text, this.drawFont, textBrush, this.TextRectangle, this.TextStringFormat);
         }
 
         /// <summary>
@@ -547,12 +556,13 @@ namespace QuaneLio
                 case ImageLayout.Zoom:
                     // A new bitmap is made each paint at BackImageScale percent of the image size;
                     // at 50 a 64x32 image becomes 32x16. It is then centred in ImageRectangle, not
-                    // fitted to it.
+                    // fitted to it, and disposed once drawn.
                     Bitmap bm1 = new Bitmap(this.BackgroundImage, new Size((int)(this.BackgroundImage.Width * (BackImageScale / 100)), (int)(this.BackgroundImage.Height * (BackImageScale / 100))));
                     imgX = ImageRectangle.X + ImageRectangle.Width / 2 - bm1.Width / 2;
                     imgY = ImageRectangle.Y + ImageRectangle.Height / 2 - bm1.Height / 2;
                     Point pnt = new Point(imgX, imgY);
                     be.Graphics.DrawImage(bm1, pnt);
+                    bm1.Dispose();
                     break;
                 case ImageLayout.Stretch:
                     be.Graphics.DrawImage(this.BackgroundImage, ImageRectangle);

@@ -62,7 +62,8 @@ namespace QuaneLio
         [EditorBrowsable(EditorBrowsableState.Always)]
         [Description("Toggle state")]
         [Category("Appearance")]
-        public bool Active {get;set;}
+        public bool Active { get => active; set { active = value; Invalidate(); } }
+        private bool active;
 
         [Browsable(true)]
         [EditorBrowsable(EditorBrowsableState.Always)]
@@ -153,7 +154,8 @@ namespace QuaneLio
         {
             controlRectangle = new RectangleF(0, 0, Width, Height);
             (controlGraphPath, borderGraphPath) = getOutline();
-            Region = new Region(controlGraphPath);
+            // System style keeps the plain rectangular window, as its outline is empty.
+            Region = Style == Styles.System ? null : new Region(controlGraphPath);
         }
 
         private void mEnter(object sender, EventArgs e)
@@ -176,13 +178,16 @@ namespace QuaneLio
                 return;
             }
 
+            // The paths and Region of the last paint are released before new ones are made.
+            controlGraphPath.Dispose();
+            borderGraphPath.Dispose();
+            Region?.Dispose();
             (controlGraphPath, borderGraphPath) = getOutline();
             Region = new Region(controlGraphPath);
 
-            if (paintMode == "mouseOver")
+            if (paintMode == "mouseOver" && Enabled)
             {
                 paintMouseOver(controlGraphPath, null, e);
-                paintMode = "normal";
             }
             else if (Enabled)
             {
@@ -204,6 +209,7 @@ namespace QuaneLio
 
         private void paintNormal(GraphicsPath p_path, StringFormat p_strFormat, PaintEventArgs ne)
         {
+            backColorBrush.Dispose();
             backColorBrush = new SolidBrush(Color.FromArgb(Transparency, BackColor));
             ne.Graphics.FillPath(backColorBrush, p_path);
 
@@ -216,6 +222,7 @@ namespace QuaneLio
                 paintImage(BackImageInactive, InactiveBackImageScale, controlRectangle, ne);
             }
 
+            borderPen.Dispose();
             borderPen = new Pen(BorderColor, BorderWidth);
             borderPen.Alignment = PenAlignment.Inset;
             if (BorderWidth > 0)
@@ -224,20 +231,37 @@ namespace QuaneLio
             }
         }
 
+        /// <summary>
+        /// The normal look, with the border in FocussedBorderColor.
+        /// </summary>
         private void paintFocussed(GraphicsPath p_path, StringFormat p_strFormat, PaintEventArgs fe)
         {
-            paintImage((Bitmap)BackgroundImage, InactiveBackImageScale, controlRectangle, fe);
-            fe.Graphics.DrawString(Text, drawFont, new SolidBrush(ForeColor), textRectangle, p_strFormat);
+            paintNormal(p_path, p_strFormat, fe);
+            if (BorderWidth > 0)
+            {
+                using Pen focusPen = new Pen(FocussedBorderColor, BorderWidth) { Alignment = PenAlignment.Inset };
+                fe.Graphics.DrawPath(focusPen, borderGraphPath);
+            }
+            using (Brush textBrush = new SolidBrush(ForeColor)) fe.Graphics.DrawString(Text, drawFont, textBrush, textRectangle, p_strFormat);
         }
 
         private void paintMouseOver(GraphicsPath p_path, StringFormat p_strFormat, PaintEventArgs ne)
         {
+            backColorBrush.Dispose();
             backColorBrush = new SolidBrush(Color.FromArgb(255, MouseOverBackColor));
             ne.Graphics.FillPath(backColorBrush, p_path);
-            paintImage((Bitmap)BackgroundImage, InactiveBackImageScale, controlRectangle, ne);
+            if (Active)
+            {
+                paintImage(BackImageActive, ActiveBackImageScale, controlRectangle, ne);
+            }
+            else
+            {
+                paintImage(BackImageInactive, InactiveBackImageScale, controlRectangle, ne);
+            }
 
             if (MouseOverBorderWidth > 0)
             {
+                borderPen.Dispose();
                 borderPen = new Pen(MouseOverBorderColor, MouseOverBorderWidth);
                 borderPen.Alignment = PenAlignment.Inset;
                 ne.Graphics.DrawPath(borderPen, borderGraphPath);
@@ -246,6 +270,7 @@ namespace QuaneLio
 
         private void paintDisabled(GraphicsPath p_path, StringFormat p_strFormat, PaintEventArgs ne)
         {
+            backColorBrush.Dispose();
             backColorBrush = new SolidBrush(Color.Silver);
             ne.Graphics.FillPath(backColorBrush, p_path);
         }
@@ -319,6 +344,7 @@ namespace QuaneLio
 
                         Point pt2 = new Point(ptX2, ptY2);
                         be.Graphics.DrawImage(bm, pt2);
+                        bm.Dispose();
                         break;
 
                     default:

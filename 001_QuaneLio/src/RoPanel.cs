@@ -143,12 +143,12 @@ namespace QuaneLio
          Description("Text alignment horizontal"), Category("Appearance"),
          Browsable(true), EditorBrowsable(EditorBrowsableState.Always)
         ]
-       public System.Drawing.StringAlignment       TextAlignmentHorizontal { get; set; }
+       public System.Drawing.StringAlignment       TextAlignmentHorizontal { get; set; } = System.Drawing.StringAlignment.Center;
         [
          Description("Text alignment horizontal"), Category("Appearance"),
          Browsable(true), EditorBrowsable(EditorBrowsableState.Always)
         ]
-        public System.Drawing.StringAlignment       TextAlignmentVertical { get; set; }
+        public System.Drawing.StringAlignment       TextAlignmentVertical { get; set; } = System.Drawing.StringAlignment.Center;
         public System.Drawing.Drawing2D.GraphicsPath ControlPath { get; set; }
         public System.Drawing.Drawing2D.GraphicsPath BorderPath { get; set; }
         private IContainer components = null;
@@ -209,7 +209,9 @@ namespace QuaneLio
         }
         public void LeavePanel(object sender, EventArgs e)
         {
-           if (Collapsable && Titlebar  && AutoCollapse )
+           // Moving onto a child control also leaves the panel; it collapses only when the pointer
+           // is outside it.
+           if (Collapsable && Titlebar  && AutoCollapse && !ClientRectangle.Contains(PointToClient(Cursor.Position)))
             {
              collapsed = true;
              Invalidate();
@@ -241,6 +243,11 @@ namespace QuaneLio
              AppliedSize = FullSize;
              titleRectangle = new Rectangle(0, 0, AppliedSize.Width,TitlebarHeight);
             }
+            // The brushes, pens and paths of the last paint are released before new ones are made.
+            foreach (IDisposable old in new IDisposable[] { backgroundBrush, borderPen, titlebarBrush, titlebarLinePen, ControlPath, BorderPath })
+            {
+                old?.Dispose();
+            }
             backgroundBrush = new SolidBrush(Color.FromArgb(Transparency, BackColor));
             borderPen       = new Pen(BorderColor,BorderWidth);
             borderPen.Alignment = System.Drawing.Drawing2D.PenAlignment.Center;
@@ -256,9 +263,10 @@ namespace QuaneLio
             // The border path is inset by one pixel on each side, so the centred pen is not
             // clipped at the right and bottom edges.
             BorderPath = GetGraphPath(1, 1, 1, 1);
-            System.Drawing.StringFormat sf = new System.Drawing.StringFormat();
-            sf.Alignment = System.Drawing.StringAlignment.Center;
-            sf.LineAlignment = System.Drawing.StringAlignment.Center;
+            using System.Drawing.StringFormat sf = new System.Drawing.StringFormat();
+            using SolidBrush textBrush = new SolidBrush(ForeColor);
+            sf.Alignment = TextAlignmentHorizontal;
+            sf.LineAlignment = TextAlignmentVertical;
             switch (Style)
             {
                 // System style leaves all painting to Panel and skips the final Text draw below.
@@ -274,7 +282,7 @@ namespace QuaneLio
                      }
                      if (TitlebarText != string.Empty)
                      {
-                      e.Graphics.DrawString(TitlebarText, this.Font, new SolidBrush(ForeColor), titleRectangle, sf);
+                      e.Graphics.DrawString(TitlebarText, this.Font, textBrush, titleRectangle, sf);
                      }
                     }
                     // The image is drawn after the border, so an opaque BackgroundImage covers the
@@ -283,7 +291,7 @@ namespace QuaneLio
                     if (BackgroundImage != null) { e.Graphics.DrawImage(BackgroundImage, between); }
                     if (Text != string.Empty)
                     {
-                        e.Graphics.DrawString(Text, this.Font, new SolidBrush(ForeColor), this.DisplayRectangle, sf);
+                        e.Graphics.DrawString(Text, this.Font, textBrush, this.DisplayRectangle, sf);
                     }
                     break;
                 case Styles.RoundedCorners:
@@ -304,7 +312,7 @@ namespace QuaneLio
                          }
                          if (TitlebarText != string.Empty)
                          {
-                          e.Graphics.DrawString(TitlebarText, this.Font, new SolidBrush(ForeColor), titleRectangle, sf);
+                          e.Graphics.DrawString(TitlebarText, this.Font, textBrush, titleRectangle, sf);
                          }
                         }
                         if (BorderWidth > 0) { e.Graphics.DrawPath(borderPen, BorderPath); }
@@ -313,6 +321,7 @@ namespace QuaneLio
                 case Styles.Ellipse:
                     // The ellipse follows the applied size, so a collapsed panel shows a flattened
                     // ellipse. Any CornerRadius is ignored.
+                    ControlPath.Dispose();
                     ControlPath = new System.Drawing.Drawing2D.GraphicsPath();
                     ControlPath.AddEllipse(between);
                     this.Region = new System.Drawing.Region(ControlPath);
@@ -326,14 +335,14 @@ namespace QuaneLio
                      }
                      if (TitlebarText != string.Empty)
                      {
-                      e.Graphics.DrawString(TitlebarText, this.Font, new SolidBrush(ForeColor), titleRectangle, sf);
+                      e.Graphics.DrawString(TitlebarText, this.Font, textBrush, titleRectangle, sf);
                      }
                     }
                     if (BorderWidth > 0) { e.Graphics.DrawPath(borderPen, ControlPath); }
                     break;
             }
-            // For Rectangle, Text is drawn twice, once in DisplayRectangle above and once here.
-            e.Graphics.DrawString(this.Text, this.Font, new SolidBrush(this.ForeColor), between, sf);
+            // Rectangle drew Text in DisplayRectangle above; the other styles draw it here.
+            if (Style != Styles.Rectangle) e.Graphics.DrawString(this.Text, this.Font, textBrush, between, sf);
         }
         /// <summary>
         /// Rounded rectangle built from four quarter arcs joined by straight edges, with each arc

@@ -23,8 +23,8 @@ namespace QuaneLio
         private Rectangle controlRectangle;
         private System.Drawing.Drawing2D.GraphicsPath controlPath;
         /// <summary>
-        /// Paths are built once in the constructor from the default Style and size. Later changes
-        /// to Style, CornerRadius or size do not rebuild them.
+        /// Paths are built in the constructor from the default Style and size, and built again
+        /// by MakePaths when Style, CornerRadius or the size change.
         /// </summary>
         internal System.Drawing.Drawing2D.GraphicsPath borderPath;
         private float newImageWidth;
@@ -39,7 +39,8 @@ namespace QuaneLio
          Description("Radius of the corners"), Category("Appearance"),
          Browsable(true), EditorBrowsable(EditorBrowsableState.Always)
         ]
-        public int CornerRadius { get; set; } = 7;
+        public int CornerRadius { get => cornerRadius; set { cornerRadius = value; MakePaths(); } }
+        private int cornerRadius = 7;
         [
          Description("Border width"), Category("Appearance"),
          Browsable(true), EditorBrowsable(EditorBrowsableState.Always)
@@ -49,7 +50,8 @@ namespace QuaneLio
          Description("Outline form of the control"), Category("Appearance"),
          Browsable(true), EditorBrowsable(EditorBrowsableState.Always)
         ]
-        public Styles Style { get; set; } = Styles.Rectangle;
+        public Styles Style { get => style; set { style = value; MakePaths(); } }
+        private Styles style = Styles.Rectangle;
         [
          Description("Border color"), Category("Appearance"),
          Browsable(true), EditorBrowsable(EditorBrowsableState.Always)
@@ -74,7 +76,8 @@ namespace QuaneLio
          Description("Checked"), Category("Misc"),
          Browsable(true), EditorBrowsable(EditorBrowsableState.Always)
         ]
-        public bool   Checked { get; set; }
+        public bool   Checked { get => isChecked; set { isChecked = value; Invalidate(); } }
+        private bool isChecked;
         /// <summary>
         /// Percentage: 100 fits the image to the control, 50 halves it.
         /// </summary>
@@ -128,8 +131,29 @@ namespace QuaneLio
             }
             controlPath = GetGraphPath(0, 0, 0, 0);
             borderPath = GetGraphPath(0, 0, 1, 1);
-            // Region clips the control to controlPath as built from the constructor-time size.
+            // Region clips the control to controlPath; MakePaths builds both again on a change.
             Region = new System.Drawing.Region(controlPath);
+        }
+
+        protected override void OnResize(EventArgs e)
+        {
+            base.OnResize(e);
+            MakePaths();
+        }
+
+        /// <summary>
+        /// Builds the paths and the Region again for the current Style, CornerRadius and size.
+        /// System style keeps the plain rectangular window.
+        /// </summary>
+        private void MakePaths()
+        {
+            controlPath?.Dispose();
+            borderPath?.Dispose();
+            controlRectangle = new Rectangle(0, 0, Width, Height);
+            controlPath = GetGraphPath(0, 0, 0, 0);
+            borderPath = GetGraphPath(0, 0, 1, 1);
+            Region = Style == Styles.System ? null : new System.Drawing.Region(controlPath);
+            Invalidate();
         }
         protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
         {
@@ -148,6 +172,7 @@ namespace QuaneLio
             // Width 0 or 1 is antialiased. Thicker borders use HighSpeed.
             if (BorderWidth < 2) { e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality; }
             else{e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighSpeed;}
+            borderPen.Dispose();
             borderPen = new Pen(BorderColor, BorderWidth);
             borderPen.Alignment = System.Drawing.Drawing2D.PenAlignment.Center;
             if (BorderWidth > 0) { e.Graphics.DrawRectangle(borderPen, controlRectangle); }
@@ -165,6 +190,7 @@ namespace QuaneLio
         private void paintNormal(System.Drawing.Drawing2D.GraphicsPath p_path, PaintEventArgs ne)
         {
             this.SuspendLayout();
+            backColorBrush.Dispose();
             backColorBrush = new SolidBrush(Color.FromArgb(Transparency, this.BackColor));
             // Clearing discards what the base paint and the rectangle border above drew, so in
             // normal mode only the path border remains.
@@ -173,6 +199,7 @@ namespace QuaneLio
             paintBackGroundImage(ne);
             if (BorderWidth > 0)
             {
+                borderPen.Dispose();
                 borderPen = new Pen(BorderColor, BorderWidth);
                 borderPen.Alignment = System.Drawing.Drawing2D.PenAlignment.Center;
                 if (BorderWidth < 2) { ne.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality; }
@@ -191,6 +218,7 @@ namespace QuaneLio
             paintBackGroundImage(ne);
             if (BorderWidth > 0)
             {
+                borderPen.Dispose();
                 borderPen = new Pen(BorderColorMouseOver, BorderWidth);
                 borderPen.Alignment = System.Drawing.Drawing2D.PenAlignment.Center;
                 if (BorderWidth < 2) { ne.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality; }
@@ -204,6 +232,7 @@ namespace QuaneLio
         /// </summary>
         private void paintBackGroundImage(PaintEventArgs be)
         {
+            PaintBitmap?.Dispose();
             PaintBitmap = MakePaintBitmap();
             if (PaintBitmap == null) { return; }
             int x = ImageRectangle.X + ImageRectangle.Width/2 - PaintBitmap.Width/2;
@@ -218,7 +247,6 @@ namespace QuaneLio
         /// </summary>
         private Bitmap MakePaintBitmap()
         {
-            workBitmap = new Bitmap(Width, Height);
             if (Checked)
             {
                 if (CheckedBackgroundImage != null)
@@ -231,8 +259,8 @@ namespace QuaneLio
                 { workBitmap = (Bitmap)UnCheckedBackgroundImage; }
                 else { return null; }
             }
-            // zoomFactor is applied twice on the scaled side. Example: control 100x100, image
-            // 200x100 (ratio 2), scale 50% gives width 50 and height 50/2*0.5 = 12.5, so 12.
+            // zoomFactor is applied once, keeping the image's ratio. Example: control 100x100,
+            // image 200x100 (ratio 2), scale 50% gives width 50 and height 50/2 = 25.
             zoomFactor  = BackImageScale / 100;
             photoRatio = (float)workBitmap.Width / workBitmap.Height;
             controlRatio = (float)this.Width / this.Height;
@@ -241,27 +269,30 @@ namespace QuaneLio
             if (photoRatio > controlRatio)
             {
                 newImageWidth = this.Width * zoomFactor;
-                newImageHeight = (newImageWidth / photoRatio) * zoomFactor;
+                newImageHeight = newImageWidth / photoRatio;
             }
             else
             {
                 newImageHeight = this.Height * zoomFactor;
-                newImageWidth = newImageHeight * photoRatio * zoomFactor;
+                newImageWidth = newImageHeight * photoRatio;
             }
-            PaintBitmap = new Bitmap(workBitmap, new Size((int)newImageWidth, (int)newImageHeight));
+            // At least one pixel a side, as a side of 0 can't make a Bitmap.
+            PaintBitmap = new Bitmap(workBitmap, new Size(Math.Max(1, (int)newImageWidth), Math.Max(1, (int)newImageHeight)));
             return PaintBitmap;
         }
 
         /// <summary>
-        /// Only the mode flag changes here. The new border colour shows at the next repaint.
+        /// The mode flag changes and the control repaints, so the border colour follows the pointer.
         /// </summary>
         private void mEnter(Object sender, EventArgs e)
         {
             paintMode = "mouseOver";
+            Invalidate();
         }
         private void mLeave(Object sender, EventArgs e)
         {
             paintMode = "normal";
+            Invalidate();
         }
 
         private System.Drawing.Drawing2D.GraphicsPath GetGraphPath(int p_insetLeft, int p_insetTop, int p_insetRight, int p_insetBottom)

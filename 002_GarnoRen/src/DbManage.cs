@@ -186,6 +186,8 @@ namespace GarnoRen
             }
             catch (Exception ex)
             {
+                cmd.Dispose();
+                cnLookupConnection.Close();
                 InfoBox.Display(ex.Message, "Error while adding bookmark");
                 result = -1;
             }
@@ -314,8 +316,8 @@ namespace GarnoRen
 
             OpenMainConnection("dbm155");
             SQLiteCommand cmd = new SQLiteCommand(sql, cnMainConnection);
-            // Errors from the batch are swallowed, so the returned list only ever reports a
-            // failure to create the file, never a failed CREATE TABLE.
+            // A failed CREATE TABLE is shown and returned in the list, as a failure to create the
+            // file is.
             try
             {
                 cmd.ExecuteNonQuery();
@@ -323,8 +325,10 @@ namespace GarnoRen
 
             }
 
-            catch
+            catch (Exception ex)
             {
+                result.Add(ex.Message);
+                InfoBox.Display(ex.Message, "Cannot create the tables (Error dbm166)");
             }
             finally
             {
@@ -338,40 +342,43 @@ namespace GarnoRen
         public static bool AllTablesExist()
         {
 
-            // The main connection is left open whenever a table is missing, because the early
-            // returns skip the close at the end.
             lookupCommand = new SQLiteCommand(cnMainConnection);
             OpenMainConnection("dbm256");
 
 
             // TableExists is passed false because the connection was opened above and is reused
-            // for every check.
-            if (TableExists("settings", false) == false)
+            // for every check; the finally closes it on every return.
+            try
             {
-                return false;
-            }
+                if (TableExists("settings", false) == false)
+                {
+                    return false;
+                }
 
-            if (TableExists("lynkz", false) == false)
+                if (TableExists("lynkz", false) == false)
+                {
+                    return false;
+                }
+
+                if (TableExists("tags", false) == false)
+                {
+                    return false;
+                }
+
+                if (TableExists("browsers", false) == false)
+                {
+                    return false;
+                }
+
+                if (TableExists("itemMetrics", false) == false)
+                {
+                    return false;
+                }
+            }
+            finally
             {
-                return false;
+                CloseMainConnection(false, "dbm269");
             }
-
-            if (TableExists("tags", false) == false)
-            {
-                return false;
-            }
-
-            if (TableExists("browsers", false) == false)
-            {
-                return false;
-            }
-
-            if (TableExists("itemMetrics", false) == false)
-            {
-                return false;
-            }
-
-            CloseMainConnection(false, "dbm269");
 
             return true; // true if all exists.
 
@@ -381,6 +388,7 @@ namespace GarnoRen
         //---------------------------------------------------------------
         public static bool MakeSettingsRecordIfNotExists(int p_userId)
         {
+            bool result = false;
             try
             {
                 SQLiteCommand cmd = new(cnMainConnection);
@@ -393,6 +401,7 @@ namespace GarnoRen
                 cmd.CommandText = "INSERT OR IGNORE INTO settings (userId) VALUES (@userId);";
                 cmd.ExecuteNonQuery();
                 cmd.Dispose();
+                result = true;
             }
 
             catch (ArgumentOutOfRangeException ex)
@@ -410,9 +419,8 @@ namespace GarnoRen
                 CloseMainConnection(true, "dbm266");
             }
 
-            // Always returns false, whether the row was inserted, already existed or the insert
-            // failed.
-            return false;
+            // True when the row was inserted or already existed, false when the insert failed.
+            return result;
 
         }
 
@@ -429,9 +437,8 @@ namespace GarnoRen
                 // concatenated into the SQL and must be a real settings column.
                 cmd.Parameters.AddWithValue("@value", p_value?.ToString() ?? "");
 
-                // The filter is fixed to userId 0, so p_userId has no effect on which row changes;
-                // only the settings row with userId 0 is updated.
-                cmd.CommandText = "UPDATE settings SET " + p_columnName + " = @value WHERE userId = 0;";
+                cmd.Parameters.AddWithValue("@userId", p_userId);
+                cmd.CommandText = "UPDATE settings SET " + p_columnName + " = @value WHERE userId = @userId;";
 
                 OpenMainConnection("dbm285");
 
@@ -466,12 +473,18 @@ namespace GarnoRen
 
             cmd.CommandText = "UPDATE settings SET syncStatus = @syncStatus WHERE userId = " + p_userId + ";";
 
-            OpenMainConnection("dbm310");
+            try
+            {
+                OpenMainConnection("dbm310");
 
-            cmd.ExecuteNonQuery();
-            cmd.Dispose();
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                cmd.Dispose();
 
-            CloseMainConnection(true, "dbm314");
+                CloseMainConnection(true, "dbm314");
+            }
 
         }
 
@@ -513,12 +526,12 @@ namespace GarnoRen
             {
 
 
-                // The Bitmap is built while the stream is still open; GDI+ may keep reading the
-                // stream after construction, so its disposal here must be kept in mind if the
-                // image is later saved.
+                // GDI+ keeps reading the stream of a Bitmap made from it, so a copy that needs no
+                // stream is returned before the stream is disposed.
                 using (var ms = new MemoryStream(woeb))
+                using (var streamImage = new Bitmap(ms))
                 {
-                    var image = new Bitmap(ms);
+                    var image = new Bitmap(streamImage);
 
                     return image;
                 }
@@ -621,7 +634,7 @@ namespace GarnoRen
 
 
             }
-            catch (DataException ex)
+            catch (System.Data.Common.DbException ex)
             {
                 InfoBox.Display("database could not be checked: " + ex.Message);
             }
@@ -644,11 +657,12 @@ namespace GarnoRen
         //------------------------------------------------------
         public static Image ByteArrayToImage(byte[] bytesArr)
         {
-            // Image.FromStream needs its stream for the whole life of the image, so the returned
-            // image may fail to draw or save once this using block disposes the stream.
+            // Image.FromStream needs its stream for the whole life of the image, so a copy that
+            // needs no stream is returned before this using block disposes the stream.
             using (MemoryStream memstr = new MemoryStream(bytesArr))
+            using (Image streamImage = Image.FromStream(memstr))
             {
-                Image img = Image.FromStream(memstr);
+                Image img = new Bitmap(streamImage);
                 return img;
             }
         }
@@ -660,10 +674,9 @@ namespace GarnoRen
         {
             bool columnExists = false;
 
-            // TableExists is called with false, so the main connection must already be open here
-            // even when p_handleConnection is true, because the open only happens after this
-            // check.
-            if (TableExists(tableName, false) == false)
+            // With p_handleConnection, TableExists opens and closes the main connection itself;
+            // without it, the caller holds the connection open.
+            if (TableExists(tableName, p_handleConnection) == false)
             {
                 return false;
             }
@@ -784,9 +797,10 @@ namespace GarnoRen
                     OpenMainConnection("dbm553");
                     command.ExecuteNonQuery();
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    InfoBox.Display(ex.ToString());
+                    // UpdateTableColumns shows the error and rolls the table's columns back.
+                    throw;
                 }
             }
             if (p_handleConnection)

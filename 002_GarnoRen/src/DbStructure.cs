@@ -27,11 +27,11 @@ namespace GarnoRen
       {
         GarnoRen.DbManage.OpenMainConnection("dbs28");
 
-        UpdateTableColumns("settings", GetRequiredSettingsColumnsDefinitions("settings"), false);
-        UpdateTableColumns("lynkz", GetRequiredLynkzColumnsDefinitions("lynkz"), false);
-        UpdateTableColumns("tags", GetRequiredTagsColumnsDefinitions("tags"), false);
-        UpdateTableColumns("browsers", GetRequiredBrowsersColumnsDefinitions("browsers"), false);
-        UpdateTableColumns("itemMetrics", GetRequiredItemMetricsColumnsDefinitions("itemMetrics"), false);
+        success = UpdateTableColumns("settings", GetRequiredSettingsColumnsDefinitions("settings"), false);
+        success &= UpdateTableColumns("lynkz", GetRequiredLynkzColumnsDefinitions("lynkz"), false);
+        success &= UpdateTableColumns("tags", GetRequiredTagsColumnsDefinitions("tags"), false);
+        success &= UpdateTableColumns("browsers", GetRequiredBrowsersColumnsDefinitions("browsers"), false);
+        success &= UpdateTableColumns("itemMetrics", GetRequiredItemMetricsColumnsDefinitions("itemMetrics"), false);
 
         // The connection is closed before vacuuming, since VacuumDb is called with false and does
         // not manage it here.
@@ -39,9 +39,9 @@ namespace GarnoRen
 
         DbManage.VacuumDb(false);
 
-        // The result of this write decides the return value; column and vacuum steps only fail the
-        // upgrade by throwing.
-        success = GarnoRen.DbManage.UpdateSettingValue("currentBuild", p_newApBuild, 0);
+        // The build is recorded only when every table was updated; a failed table leaves the old
+        // build, so the upgrade runs again on the next start.
+        success = success && GarnoRen.DbManage.UpdateSettingValue("currentBuild", p_newApBuild, 0);
 
       }
       catch (Exception ex)
@@ -63,7 +63,7 @@ namespace GarnoRen
 
     public static bool UpdateTableColumns(string p_table, List<DbColumn> p_columnList, bool p_handleConnection)
     {
-      bool success = false;
+      bool success = true;
 
       // This command is never executed; column changes go through DbManage.CheckColumnExistsOrAdd.
       SQLiteCommand localCmd = new SQLiteCommand(GarnoRen.DbManage.cnMainConnection);

@@ -92,9 +92,10 @@ public static class InternetConnection {
         }
         try {
             Task<HttpResponseMessage> responseTask = Program.NetClient.GetAsync(p_url);
-           // Reading Result blocks the calling thread until the response arrives; failures surface
-           // wrapped in an AggregateException, which only the general catch handles, giving
-           // Url_Connect_error.
+           // Waiting blocks the calling thread until the response arrives or p_timeout ms pass;
+           // failures surface wrapped in an AggregateException, which only the general catch
+           // handles, giving Url_Connect_error.
+           if (!responseTask.Wait(p_timeout)) throw new TimeoutException();
            resultStatusCode = responseTask.Result.StatusCode;
             // The request message's URI is the address finally requested, so after followed
             // redirects it can differ from p_url.
@@ -125,15 +126,17 @@ public static class InternetConnection {
                 case HttpStatusCode.NotImplemented:
                     result = CheckResult.Url_not_accessible;
                     break;
-                // Every status not listed, including server errors, counts as OK.
+                // Server errors (5xx) count as not accessible, every other status not listed as OK.
                 default:
-                    result = CheckResult.OK;
+                    result = (int)resultStatusCode >= 500 ? CheckResult.Url_not_accessible : CheckResult.OK;
                     break;
             }
         } catch (HttpRequestException) {
             result = CheckResult.Url_not_accessible;
         } catch (SocketException) {
             result = CheckResult.Url_not_accessible;
+        } catch (TimeoutException) {
+            result = CheckResult.Timeout;
         } catch (Exception) {
             result = CheckResult.Url_Connect_error;
         }

@@ -9,6 +9,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -88,9 +89,9 @@ public class ManageLinks
 
     SQLiteCommand cmd = new SQLiteCommand();
     cmd.Connection = DbManage.cnMainConnection;
-    cmd.Parameters.AddWithValue("@title", General.QuotesFromCsharpToSqlite(p_lynk.Title)); 
-    cmd.Parameters.AddWithValue("@address", General.QuotesFromCsharpToSqlite(p_lynk.Address)); 
-    cmd.Parameters.AddWithValue("@description", "");
+    cmd.Parameters.AddWithValue("@title", p_lynk.Title); 
+    cmd.Parameters.AddWithValue("@address", p_lynk.Address); 
+    cmd.Parameters.AddWithValue("@description", p_lynk.Description);
     if (p_lynk.LynkIcon != null)
     {
       photobuff = BitmapTools.MakeBlobFromBitmap(p_lynk.LynkIcon, ImageFormat.Png, 64);
@@ -121,7 +122,17 @@ public class ManageLinks
       if (sql_e.Message.Contains("UNIQUE"))
       {
           InfoBox.Display("This page is already bookmarked ", "No bookmark added", 2000);
+          r_newLynk.LynkId = -2;
       }
+      else
+      {
+          InfoBox.Display("Error mal250 " + sql_e.Message);
+          r_newLynk.LynkId = -1;
+      }
+    }
+    finally
+    {
+      DbManage.CloseMainConnection(false, "mal91");
     }
 
     return r_newLynk;
@@ -267,8 +278,11 @@ public class ManageLinks
       }
       DbManage.CloseMainConnection(false, "mal226");
     }
-    catch 
+    catch (Exception e)
     {
+      InfoBox.Display(e.Message, "Tag not saved (mal226)");
+      r_success = false;
+      DbManage.CloseMainConnection(false, "mal226");
     }
     return r_success;
   }
@@ -578,7 +592,7 @@ public class ManageLinks
 
     SQLiteCommand cmd = new SQLiteCommand(DbManage.cnMainConnection);
     string strCmd = "SELECT COUNT(t.lynkId) as tagCount, l.* FROM lynkz l " +
-              "LEFT JOIN lynkzXtags t ON t.lynkId = l.lynkId GROUP BY l.title HAVING tagCount = 0 AND " +  p_textFilterString + p_sortString + ";";
+              "LEFT JOIN lynkzXtags t ON t.lynkId = l.lynkId GROUP BY l.lynkId HAVING tagCount = 0 AND " +  p_textFilterString + p_sortString + ";";
     cmd.CommandText = strCmd;
 
     DataTable dt = new DataTable();
@@ -748,7 +762,7 @@ public class ManageLinks
     string webBrowserPath = "";
     Lynk l = ReadLynkFromDb(p_lynkId);
 
-    if (l == null)
+    if (l == null || l.LynkId == 0)
     {
       InfoBox.Display("Cannot find bookmark", "mal431 (bookmark " + p_lynkId.ToString() + ")", 3000); 
       return false;
@@ -1096,7 +1110,7 @@ public class ManageLinks
 
     try
     {
-      TextWriter tw = new StreamWriter(p_filePath);
+      using TextWriter tw = new StreamWriter(p_filePath);
       tw.WriteLine("<!DOCTYPE NETSCAPE-Bookmark-file-1>");
       tw.WriteLine("<META HTTP-EQUIV=\"Content-Type\" CONTENT=\"text/html; charset=UTF-8\">");
       tw.WriteLine("<TITLE>Bookmarks</TITLE>");
@@ -1106,11 +1120,11 @@ public class ManageLinks
       foreach (var item in p_bookmarks)
       {
         tw.Write("<DT><A HREF=\"");
-        tw.Write(item.Address  + "\"");
+        tw.Write(WebUtility.HtmlEncode(item.Address)  + "\"");
         
         if (!string.IsNullOrEmpty(item.Description))
         {
-          tw.Write(" DESCRIPTION=\"" + item.Description + "\"");
+          tw.Write(" DESCRIPTION=\"" + WebUtility.HtmlEncode(item.Description) + "\"");
         }
 
         tw.Write(" ADD_DATE=\"0\"");
@@ -1121,7 +1135,7 @@ public class ManageLinks
           tw.Write("\"");
         }
         tw.Write(">");    // if not present, Firefox skips the link
-        tw.Write(item.Title);
+        tw.Write(WebUtility.HtmlEncode(item.Title));
         tw.Write("</A>");
         tw.WriteLine("");
       }
@@ -1208,7 +1222,7 @@ public class ManageLinks
       string lastTag = "";
       bool firstTag = false;
 
-      TextWriter tw = new StreamWriter(p_filePath);
+      using TextWriter tw = new StreamWriter(p_filePath);
       tw.WriteLine("<!DOCTYPE NETSCAPE-Bookmark-file-1>");
       tw.WriteLine("<META HTTP-EQUIV=\"Content-Type\" CONTENT=\"text/html; charset=UTF-8\">");
       tw.WriteLine("<TITLE>Bookmarks</TITLE>");
@@ -1222,19 +1236,19 @@ public class ManageLinks
         {
           lastTag = x.tag;
           if (firstTag) tw.WriteLine("</DL><p>");
-          tw.WriteLine("<DL><p>");
           tw.WriteLine("<DT><H3 ADD_DATE = \"0\" LAST_MODIFIED = \"0\" > "
-          + x.tag + " </H3>\n");
+          + WebUtility.HtmlEncode(x.tag) + " </H3>");
+          tw.WriteLine("<DL><p>");
         
           firstTag = true;
         }
 
-        tw.Write("<DL><p>\n<DT><A HREF=\"");
-        tw.Write(x.address  + "\"");
+        tw.Write("<DT><A HREF=\"");
+        tw.Write(WebUtility.HtmlEncode(x.address)  + "\"");
         
         if (!string.IsNullOrEmpty(x.desc))
         {
-          tw.Write(" DESCRIPTION=\"" + x.desc + "\"");
+          tw.Write(" DESCRIPTION=\"" + WebUtility.HtmlEncode(x.desc) + "\"");
         }
 
         tw.Write(" ADD_DATE=\"0\"");
@@ -1245,12 +1259,11 @@ public class ManageLinks
           tw.Write("\"");
         }
         tw.Write(">");    // if not present, Firefox skips the link
-        tw.Write(x.title);
+        tw.Write(WebUtility.HtmlEncode(x.title));
         tw.Write("</A>");
         tw.WriteLine("");
       }
 
-      tw.WriteLine("</DL><p>");
       tw.WriteLine("</DL><p>");
       tw.WriteLine("</DL><p>");
       tw.Write("");
@@ -1342,7 +1355,7 @@ public class ManageLinks
     ReadLynkzFromDatabaseToList("", "", "");
     ManageTags.ReadTagsFromDatabaseToList();
 
-    return true;
+    return result;
   }
 
   // Get Lynk result from a windows "url" link file

@@ -127,6 +127,7 @@ namespace GarnoRen
             catch (Exception ex)
             {
                 InfoBox.Display(ex.ToString(), "Could not clear selected tags (mat94)");
+                CloseConnection(connection, false, "mat77");
                 return;
             }
             return;
@@ -150,6 +151,7 @@ namespace GarnoRen
             catch (Exception ex)
             {
                 InfoBox.Display(ex.ToString(), "Could not clear selected tags (mat109)");
+                CloseConnection(connection, false, "mat96");
                 return;
             }
             return;

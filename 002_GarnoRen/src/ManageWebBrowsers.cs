@@ -34,7 +34,7 @@ namespace GarnoRen
                 {
                     // GetInt32 and GetString here throw on a NULL column, which lands in the catch
                     // and cuts the list short.
-                    SQLiteDataReader VrdrX = Cmd.ExecuteReader();
+                    using SQLiteDataReader VrdrX = Cmd.ExecuteReader();
                     while (VrdrX.Read())
                     {
                         line = new WebBrowser();
@@ -254,6 +254,7 @@ namespace GarnoRen
                 if (cnMainConnection.State != ConnectionState.Closed) cnMainConnection.Close();
                 path = "";
             }
+            if (cnMainConnection.State != ConnectionState.Closed) cnMainConnection.Close();
             return path;
         }
         #region Variables

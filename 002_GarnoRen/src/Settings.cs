@@ -71,7 +71,7 @@ namespace GarnoRen
 
             try
             {
-                SQLiteCommand cm = new SQLiteCommand(DbManage.cnMainConnection);
+                using SQLiteCommand cm = new SQLiteCommand(DbManage.cnMainConnection);
 
                 if (DbManage.cnMainConnection.State != ConnectionState.Open)
                 {
@@ -80,7 +80,7 @@ namespace GarnoRen
 
                 cm.CommandText = "SELECT * FROM settings WHERE userId = 0;";
 
-                SQLiteDataReader reader = cm.ExecuteReader();
+                using SQLiteDataReader reader = cm.ExecuteReader();
                 if (reader.HasRows)
                 {
                     // Every row with userId 0 is read in turn, so if several exist the last one
