@@ -28,7 +28,9 @@ namespace GarnoRen.Tests
 
             string folders = Path.Combine(App.AppData, token + "folders.html");
             Assert.True(ManageLinks.GenerateHtmlBookmarksFileWithFolders(ManageTags.ReadTagsFromDatabaseToList(), all, folders));
-            string[] sections = File.ReadAllText(folders).Split(new[] { "<H3" }, StringSplitOptions.None);
+            string html = File.ReadAllText(folders);
+            Assert.Equal(html.Split(new[] { "<DL>" }, StringSplitOptions.None).Length, html.Split(new[] { "</DL>" }, StringSplitOptions.None).Length);
+            string[] sections = html.Split(new[] { "<H3" }, StringSplitOptions.None);
             string mine = sections.Single(s => s.Contains("> folder" + token + " </H3>"));
             Assert.Contains(a.Address, mine);
             Assert.DoesNotContain(b.Address, mine);
@@ -78,6 +80,21 @@ namespace GarnoRen.Tests
                     browser.Kill();
                 }
             }
+        }
+
+        [Fact]
+        public void Check_database_vacuums_it_and_shows_a_database_error()
+        {
+            Assert.StartsWith("Database is OK", DbManage.VacuumDb(false).message);
+            DbManage.OpenMainConnection("test");
+            using (DbManage.cnMainConnection.BeginTransaction())
+            {
+                AnswerNextDialog("btn1");
+                Assert.Equal("", DbManage.VacuumDb(false).message);
+                Assert.Equal(System.Data.ConnectionState.Closed, DbManage.cnMainConnection.State);
+            }
+            // Releases the transaction's lock on the file.
+            DbManage.CloseMainConnection(true, "test");
         }
 
         [Fact]

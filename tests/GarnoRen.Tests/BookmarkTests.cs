@@ -35,15 +35,55 @@ namespace GarnoRen.Tests
         [Fact]
         public void A_dropped_url_file_becomes_a_bookmark_once()
         {
-            string file = Path.Combine(App.AppData, "Example page.url");
+            string file = Path.Combine(App.AppData, "Example's page.url");
             File.WriteAllText(file, "[InternetShortcut]\r\nURL=https://drop.example.org/page\r\n");
             Drop(new DataObject(DataFormats.FileDrop, new[] { file }));
             Assert.Equal(1, Count("https://drop.example.org/page"));
-            Assert.Equal("Example page", (string)Scalar("SELECT title FROM lynkz WHERE address = 'https://drop.example.org/page';"));
+            Assert.Equal("Example's page", (string)Scalar("SELECT title FROM lynkz WHERE address = 'https://drop.example.org/page';"));
 
             // The same page again is refused as a duplicate.
             Drop(new DataObject(DataFormats.FileDrop, new[] { file }));
             Assert.Equal(1, Count("https://drop.example.org/page"));
+        }
+
+        [Fact]
+        public void A_bookmark_the_database_refuses_is_not_taken_as_added()
+        {
+            Scalar("CREATE TRIGGER refuse BEFORE INSERT ON lynkz BEGIN SELECT RAISE(ABORT, 'refused'); END;");
+            try
+            {
+                AnswerNextDialog("btn1");
+                Assert.Equal(-1, ManageLinks.AddLynkToDb(new Lynk { Address = "https://refused.example.org/", Title = "Refused" }).LynkId);
+                Assert.Equal(System.Data.ConnectionState.Closed, DbManage.cnMainConnection.State);
+            }
+            finally
+            {
+                Scalar("DROP TRIGGER refuse;");
+            }
+        }
+
+        [Fact]
+        public void A_page_whose_server_fails_is_not_accessible()
+        {
+            System.Net.HttpListener server = new System.Net.HttpListener();
+            int port = App.FreePort();
+            server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            server.Start();
+            server.BeginGetContext(r =>
+            {
+                System.Net.HttpListenerContext context = server.EndGetContext(r);
+                context.Response.StatusCode = 500;
+                context.Response.Close();
+            }, null);
+            string url = "http://127.0.0.1:" + port + "/page";
+            try
+            {
+                Assert.Equal(CheckResult.Url_not_accessible, InternetConnection.IsUrlAccessible(ref url, 6000, false).Item1);
+            }
+            finally
+            {
+                server.Close();
+            }
         }
 
         [Fact]

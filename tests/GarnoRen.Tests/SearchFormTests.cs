@@ -60,6 +60,7 @@ namespace GarnoRen.Tests
         public void Ticked_tags_show_bookmarks_with_any_or_all_of_them_and_untagged_ones_apart()
         {
             Lynk one = NewLynk("one"), both = NewLynk("both"), none = NewLynk("none");
+            Lynk twin = ManageLinks.AddLynkToDb(new Lynk { Address = "https://twin" + token + ".example.org/", Title = none.Title });
             int tag1 = ManageLinks.AddTagToDb("t1" + token), tag2 = ManageLinks.AddTagToDb("t2" + token);
             ManageLinks.AddTagToLynk(one.LynkId, tag1);
             ManageLinks.AddTagToLynk(both.LynkId, tag1);
@@ -77,7 +78,7 @@ namespace GarnoRen.Tests
                 Assert.Equal(new[] { both.LynkId }, Ids(form));
 
                 form.chkUntagged.Checked = true;
-                Assert.Equal(new[] { none.LynkId }, Ids(form));
+                Assert.Equal(new[] { none.LynkId, twin.LynkId }, Ids(form).OrderBy(i => i));
                 form.Close();
             }
             ManageTags.ClearSelectedStateInDb();
@@ -154,6 +155,8 @@ namespace GarnoRen.Tests
                 Tag tag = ManageTags.TagsList.Single(t => t.TagName == "new" + token);
                 form.RenameTag(tag, "renamed" + token);
                 Assert.Contains(ManageTags.TagsList, t => t.TagId == tag.TagId && t.TagName == "renamed" + token);
+                AnswerNextDialog("btn1");
+                Assert.False(ManageLinks.UpdateTagInDb(ManageLinks.AddTagToDb("other" + token), "RENAMED" + token));
                 ManageLinks.AddTagToLynk(lynk.LynkId, tag.TagId);
 
                 ToolStripItemCollection menu = form.clbTags.ContextMenuStrip.Items;

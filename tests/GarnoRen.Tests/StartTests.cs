@@ -29,7 +29,42 @@ namespace GarnoRen.Tests
             Assert.True(DbManage.OpenMainConnection("test"));
             Assert.True(DbManage.ColumnExists("lynkz", "favourite", false));
             DbManage.CloseMainConnection(false, "test");
+            Assert.True(DbManage.ColumnExists("lynkz", "favourite", true));
             Assert.Equal(Program.ProductBuild, DbStructure.GetOldAppBuild());
+        }
+
+        [Fact]
+        public void A_table_that_cannot_be_made_or_upgraded_is_shown_and_not_taken_as_done()
+        {
+            Scalar("ALTER TABLE lynkzXtags RENAME TO keptLynkzXtags;");
+            Scalar("CREATE INDEX lynkzXtags ON keptLynkzXtags (lynkId);");
+            try
+            {
+                AnswerNextDialog("btn1");
+                Assert.Single(DbManage.CreateAllTables());
+            }
+            finally
+            {
+                Scalar("DROP INDEX lynkzXtags;");
+                Scalar("ALTER TABLE keptLynkzXtags RENAME TO lynkzXtags;");
+            }
+
+            // SQLite can't add the UNIQUE column name to a table.
+            Scalar("ALTER TABLE itemMetrics RENAME TO keptItemMetrics;");
+            Scalar("CREATE TABLE itemMetrics ([left] INT NOT NULL DEFAULT 20);");
+            Scalar("UPDATE settings SET currentBuild = '2001-01-01 00:00:00';");
+            try
+            {
+                AnswerNextDialog("btn1");
+                Program.UpdateDb();
+                Assert.Equal("2001-01-01 00:00:00", DbStructure.GetOldAppBuild());
+            }
+            finally
+            {
+                Scalar("DROP TABLE itemMetrics;");
+                Scalar("ALTER TABLE keptItemMetrics RENAME TO itemMetrics;");
+                Program.UpdateDb();
+            }
         }
 
         [Fact]
