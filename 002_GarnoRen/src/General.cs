@@ -63,11 +63,6 @@ namespace GarnoRen
             return File.Exists(p_path) ? new FileInfo(p_path).Length : 0;
         }
 
-        internal static string QuotesFromCsharpToSqlite(string p_text)
-        {
-            return p_text?.Replace("'", "''");
-        }
-
         internal static Point CursorPos(int p_offset)
         {
             Point position = Cursor.Position;
