@@ -30,13 +30,6 @@ namespace QuaneLio.Tests
         private static int[] InkRows(Bitmap p_bitmap) => Enumerable.Range(0, p_bitmap.Height)
             .Where(y => Enumerable.Range(0, p_bitmap.Width).Any(x => p_bitmap.GetPixel(x, y).GetBrightness() < 0.5f)).ToArray();
 
-        private static Bitmap Filled(Color p_color, int p_width, int p_height)
-        {
-            Bitmap bitmap = new Bitmap(p_width, p_height);
-            using (Graphics g = Graphics.FromImage(bitmap)) g.Clear(p_color);
-            return bitmap;
-        }
-
         [Theory]
         [InlineData(CyvoLio.CheckboxStyles.Square)]
         [InlineData(CyvoLio.CheckboxStyles.Circle)]
@@ -140,7 +133,7 @@ namespace QuaneLio.Tests
             Assert.NotEqual(Color.Red.ToArgb(), Ui.Draw(box).GetPixel(0, 0).ToArgb());
 
             // A 2:1 image at 50 % of a 100 x 100 box is 50 x 25.
-            RoPictureBox scaled = new RoPictureBox { Size = new Size(100, 100), BackColor = Color.White, BackImageScale = 50, UnCheckedBackgroundImage = Filled(Color.Blue, 40, 20) };
+            RoPictureBox scaled = new RoPictureBox { Size = new Size(100, 100), BackColor = Color.White, BackImageScale = 50, UnCheckedBackgroundImage = Ui.Filled(Color.Blue, 40, 20) };
             Assert.InRange(Ui.CountPixels(Ui.Draw(scaled), Color.Blue), 1000, 1300);
         }
 

@@ -30,9 +30,9 @@ namespace QuaneLio.Tests
             return count;
         }
 
-        internal static Bitmap Filled(Color p_color)
+        internal static Bitmap Filled(Color p_color, int p_width = 16, int p_height = 16)
         {
-            Bitmap bitmap = new Bitmap(16, 16);
+            Bitmap bitmap = new Bitmap(p_width, p_height);
             using (Graphics g = Graphics.FromImage(bitmap)) g.Clear(p_color);
             return bitmap;
         }
